@@ -28,11 +28,11 @@ namespace Rimushima
             }
             if (ending)
             {
-                dubUtils.FInterpTo(ticksPerRad, maxTicksPerRad, 1f, 0.0000011111111f);
+                ticksPerRad = (int)dubUtils.FInterpTo(ticksPerRad, maxTicksPerRad, 1f, 0.0000011111111f);
             }
             else
             {
-                dubUtils.FInterpTo(ticksPerRad, minTicksPerRad, 1f, 3.3333334E-05f);
+                ticksPerRad = (int)dubUtils.FInterpTo(ticksPerRad, minTicksPerRad, 1f, 3.3333334E-05f);
             }
 
 

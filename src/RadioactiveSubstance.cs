@@ -61,7 +61,7 @@ namespace Rimushima
             {
                 dubUtils.emitRadiation(Position, 4f, 5f);
             }
-            if (def.defName == "FuelRodsCracked")
+            else if (def.defName == "FuelRodsCracked")
             {
                 dubUtils.emitRadiation(Position, 2f, 6.9f);
             }

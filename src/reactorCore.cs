@@ -273,26 +273,26 @@ namespace Rimushima
             // Mathf.Lerp clamps its factor. No turbines give 0, one gives half, and two or more
             // give the full 12 × meltdownTemp (33960 at the default 2830).
             var maxTemp = meltdownTemp * 12f * Mathf.Lerp(0f, 1, turbineCount * 0.5f);
-            controlRod = dalvaLix.FInterpTo(controlRod, controlRodTo, resistance, coolingSpeed);
+            controlRod = dubUtils.FInterpTo(controlRod, controlRodTo, resistance, coolingSpeed);
 
             // Share of full load, where 12 rods with the control rod at 1 give 1. Example: 6 rods
             // at controlRod 0.5 give 0.25.
             float num23 = fuelCount / 12f * controlRod;
-            float num24 = dalvaLix.InterpEaseIn(0f, meltdownTemp * 12f, num23, 1f);
+            float num24 = dubUtils.InterpEaseIn(0f, meltdownTemp * 12f, num23, 1f);
             // Peak output scales with the turbines too: 37500 with one, 75000 with two or more.
-            float num25 = dalvaLix.InterpEaseOut(0f, Mathf.Lerp(0f, this.fullPower, turbineCount * 0.5f), num23, 1f);
+            float num25 = dubUtils.InterpEaseOut(0f, Mathf.Lerp(0f, this.fullPower, turbineCount * 0.5f), num23, 1f);
 
             // The offset eases toward how far the raw temperature overshoots targetTemp, capped at
             // maxTemp. With no turbines the cap is 0, so nothing is taken off the raw temperature.
-            tempOffsetToReachTargetTemp = dalvaLix.FInterpTo(tempOffsetToReachTargetTemp, Mathf.Clamp(num24 - targetTemp, 0f, maxTemp), resistance, heatlow);
+            tempOffsetToReachTargetTemp = dubUtils.FInterpTo(tempOffsetToReachTargetTemp, Mathf.Clamp(num24 - targetTemp, 0f, maxTemp), resistance, heatlow);
             num24 = Mathf.Clamp(num24 - tempOffsetToReachTargetTemp, 0f, 4000f);
-            coreTemp = dalvaLix.FInterpTo(coreTemp, num24, resistance, CoreHeat);
+            coreTemp = dubUtils.FInterpTo(coreTemp, num24, resistance, CoreHeat);
             coreTemp = Mathf.Clamp(coreTemp, 0f, 4000f);
             // Power rises with core temperature: at 300 degrees it stays as is, at 600 it doubles,
             // and it is capped at 350000.
             num25 = Mathf.Clamp(num25 * (coreTemp / 300f), 0f, 350000f);
 
-            lastTickPower = dalvaLix.FInterpTo(lastTickPower, num25, resistance, returning);
+            lastTickPower = dubUtils.FInterpTo(lastTickPower, num25, resistance, returning);
             powerComp.PowerOutput = lastTickPower;
 
             currentTempPct = tempOffsetToReachTargetTemp / (meltdownTemp * 12f);
@@ -361,7 +361,7 @@ namespace Rimushima
             {
                 meltdownStage = MeltdownStage.graphiteFire;
 
-                dalvaLix.emitRadiation(this.Position, 0.5f, 25f);
+                dubUtils.emitRadiation(this.Position, 0.5f, 25f);
             }
             if (meltdownS.graphiteFire <= 0 && meltdownStage == MeltdownStage.graphiteFire)
             {
