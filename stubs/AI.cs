@@ -91,11 +91,9 @@ namespace Verse.AI
 
     public struct TraverseParms
     {
-        public Pawn pawn;
-
         public static TraverseParms For(Pawn pawn, Danger maxDanger, TraverseMode mode, bool canBash)
         {
-            return new TraverseParms { pawn = pawn };
+            return new TraverseParms();
         }
     }
 

@@ -81,7 +81,6 @@ namespace UnityEngine
 
     public class Texture2D
     {
-        public string path;
     }
 
     public class Shader

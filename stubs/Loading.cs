@@ -117,7 +117,7 @@ namespace Verse
                 Log.Error("Could not load " + typeof(T).Name + " at " + itemPath);
                 return null;
             }
-            return new Texture2D { path = itemPath } as T;
+            return new Texture2D() as T;
         }
     }
 

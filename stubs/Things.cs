@@ -273,7 +273,6 @@ namespace Verse
     public class ThingComp
     {
         public ThingWithComps parent;
-        public CompProperties props;
     }
 
     public class CompProperties
@@ -320,7 +319,6 @@ namespace Verse
                 {
                     ThingComp comp = (ThingComp)Activator.CreateInstance(props.compClass);
                     comp.parent = withComps;
-                    comp.props = props;
                     withComps.comps.Add(comp);
                 }
             }
