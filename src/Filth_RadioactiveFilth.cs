@@ -30,6 +30,12 @@ namespace Rimushima
 
         public override void Tick()
         {
+            // Dries out DryOutTime ticks after it spawned or last thickened.
+            if (Find.TickManager.TicksGame - this.spawnTick > DryOutTime)
+            {
+                this.Destroy(DestroyMode.Vanish);
+                return;
+            }
             // Radiation is emitted from this cell on every tick.
             dubUtils.emitRadiation(base.Position, 0.5f, 5f);
         }

@@ -81,13 +81,13 @@ namespace Rimushima
             {
                 var magicBoxScript = box as magicBox;
                 var comp = magicBoxScript.GetComp<CompPowerTrader>();
-                if (magicBoxScript.conduitNet != conduitNet)
+                if (magicBoxScript.conduitNet != conduitNet || comp.PowerNet == null || comp.PowerNet == powerComp.PowerNet)
                 {
                     continue;
                 }
-                // Each same-channel box overwrites the output, this box included, so the last
-                // match in the list wins.
-                powerComp.PowerOutput = comp.PowerNet.CurrentEnergyGainRate();
+                // Each same-channel box on another net overwrites the output with that net's gain
+                // less the box's own output, so the last match in the list wins.
+                powerComp.PowerOutput = comp.PowerNet.CurrentEnergyGainRate() - comp.PowerOutput;
                 Log.Warning("b.transNet = " + comp.transNet);
             }
         }

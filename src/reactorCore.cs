@@ -111,6 +111,7 @@ namespace Rimushima
             base.ExposeData();
             Scribe_Values.LookValue(ref ticksToExplode, "ticksToExplode", 0);
             Scribe_Values.LookValue(ref meltdownS, "meltdownS");
+            Scribe_Values.LookValue(ref meltdownStage, "meltdownStage", MeltdownStage.steamBurst_bomb);
             Scribe_Values.LookValue(ref meltdownTicker, "meltdownTicker", 0);
             Scribe_Values.LookValue(ref meltdownTempReached, "meltdownTempReached", false);
             Scribe_Values.LookValue(ref forceMeltdown, "forceMeltdown", false);
@@ -410,7 +411,7 @@ namespace Rimushima
             // With a threshold of 0.75, a stability of 0.5 cracks a rod 25% of the time.
             if (fuelCount > 0 && d < 0.75f)
             {
-                List<Thing> fuel = slotGroup.HeldThings.Where(item => (item.def == ThingDef.Named("FuelRods"))).ToList<Thing>();
+                List<Thing> fuel = AllStorageCells.Select(slot => slot.GetFirstThing(ThingDef.Named("FuelRods"))).Where(item => item != null).ToList<Thing>();
                 (fuel.RandomElement<Thing>() as FuelRod).crackFuel();
                 return true;
             }
@@ -470,8 +471,8 @@ namespace Rimushima
         }
         private void ConsumeAllFuel(int v)
         {
-            // Rods are melted in HeldThings order, at most v of them.
-            List<Thing> fuel = slotGroup.HeldThings.Where(item => (item.def == ThingDef.Named("FuelRods"))).ToList<Thing>();
+            // Rods are melted in fuel cell order, at most v of them.
+            List<Thing> fuel = AllStorageCells.Select(slot => slot.GetFirstThing(ThingDef.Named("FuelRods"))).Where(item => item != null).ToList<Thing>();
             int num = 0;
             while (fuel.Count() > 0 && num < v)
             {

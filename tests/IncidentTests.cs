@@ -64,5 +64,18 @@ namespace Rimushima.Tests
             Assert.False(Execute("CrackedFuelrod"));
             Assert.DoesNotContain(Log.lines, l => l.StartsWith("Letter"));
         }
+
+        [Fact]
+        public void RodAboveALoweredLimitCanCrack()
+        {
+            Host.NewMap();
+            reactorCore core = Host.Core(0, 0);
+            IntVec3 aboveLimit = core.AllStora().ElementAt(5);
+            GenSpawn.Spawn(ThingMaker.MakeThing(ThingDef.Named("FuelRods")), aboveLimit);
+            Find.TickManager.DoTicks(100);
+            core.coreStability = -1f;
+            Assert.True(Execute("CrackedFuelrod"));
+            Assert.Equal("FuelRodsCracked", aboveLimit.GetThingList().Single(t => t != core).def.defName);
+        }
     }
 }

@@ -107,7 +107,8 @@ namespace Rimushima.Tests
         public void OverheatedCoreRunsTheMeltdownStagesInOrder()
         {
             Host.NewMap();
-            reactorCore core = Host.Core(2, 0);
+            // The third rod lies above the limit of 2, and melts all the same.
+            reactorCore core = Host.Core(3, 0);
             Pawn pawn = Host.Spawn<Pawn>("Human", 20, 20);
             Find.Map.roofed.UnionWith(core.OccupiedRect().Cells);
             core.controlRodTo = 1f;

@@ -7,7 +7,7 @@ namespace Rimushima.Tests
     public class RelayTests
     {
         [Fact]
-        public void BoxesTakeTheOutputOfTheLastBoxNetOfTheirChannel()
+        public void BoxesTakeTheOutputOfTheOtherNetsOfTheirChannel()
         {
             Host.NewMap();
             reactorCore core = Host.Core(2, 2);
@@ -19,14 +19,13 @@ namespace Rimushima.Tests
             otherChannel.conduitNet = magicBox.ConduitNet.Red;
             Assert.NotSame(alone.GetComp<CompPowerTrader>().PowerNet, byCore.GetComp<CompPowerTrader>().PowerNet);
 
-            // Each box runs over the boxes of its channel in order, the last match winning: the
-            // lone box ends on the core's net, and the box by the core reads the lone box's net,
-            // then its own net, which holds the core and its own new output.
-            Find.TickManager.DoTicks(1);
+            // The lone box takes the core's net less the box there, and the box by the core takes
+            // the lone box's net less the lone box: neither takes its own output back.
+            Find.TickManager.DoTicks(10);
             float coreOutput = core.GetComp<CompPowerPlant>().PowerOutput;
             Assert.True(coreOutput > 0f);
             Assert.Equal(coreOutput, alone.GetComp<CompPowerTrader>().PowerOutput);
-            Assert.Equal(2f * coreOutput, byCore.GetComp<CompPowerTrader>().PowerOutput);
+            Assert.Equal(0f, byCore.GetComp<CompPowerTrader>().PowerOutput);
             Assert.Equal(0f, otherChannel.GetComp<CompPowerTrader>().PowerOutput);
         }
     }

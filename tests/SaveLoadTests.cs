@@ -42,5 +42,21 @@ namespace Rimushima.Tests
             Find.TickManager.DoTicks(100);
             Assert.Equal(2, loaded.fuelCount);
         }
+
+        [Fact]
+        public void MeltdownGoesOnFromItsStageAfterLoad()
+        {
+            Host.NewMap();
+            reactorCore core = Host.Core(2, 0);
+            core.meltdownTempReached = true;
+            Find.TickManager.DoTicks(1000);
+            Assert.Equal(reactorCore.MeltdownStage.radiationLeak, core.meltdownStage);
+            Log.lines.Clear();
+
+            Scribe.SaveAndLoadMap();
+            Assert.Equal(core.meltdownStage, Find.Map.things.OfType<reactorCore>().Single().meltdownStage);
+            Find.TickManager.DoTicks(300);
+            Assert.DoesNotContain(Log.lines, l => l.StartsWith("Explosion: Bomb"));
+        }
     }
 }
