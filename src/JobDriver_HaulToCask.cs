@@ -8,15 +8,15 @@ namespace Rimushima
 {
     public class JobDriver_HaulToCask : JobDriver
     {
-        private const TargetIndex CorpseIndex = TargetIndex.A;
+        private const TargetIndex WasteIndex = TargetIndex.A;
 
-        private const TargetIndex GraveIndex = TargetIndex.B;
+        private const TargetIndex CaskIndex = TargetIndex.B;
 
         private RadioactiveSubstance waste
         {
             get
             {
-                return (RadioactiveSubstance)((Thing)base.CurJob.GetTarget(TargetIndex.A));
+                return (RadioactiveSubstance)base.CurJob.GetTarget(WasteIndex);
             }
         }
 
@@ -24,7 +24,7 @@ namespace Rimushima
         {
             get
             {
-                return (Building_DryCask)((Thing)base.CurJob.GetTarget(TargetIndex.B));
+                return (Building_DryCask)base.CurJob.GetTarget(CaskIndex);
             }
         }
 
@@ -33,34 +33,32 @@ namespace Rimushima
             // The first two toils only attach fail conditions, so the job ends if the waste or
             // cask becomes destroyed, null or forbidden.
             Toil failIfTargetIsDestroyedInvalidOrForbidden1 = new Toil();
-            failIfTargetIsDestroyedInvalidOrForbidden1.FailOnDestroyedNullOrForbidden(TargetIndex.A);
-            Toil toil2 = failIfTargetIsDestroyedInvalidOrForbidden1;
-            yield return toil2;
+            failIfTargetIsDestroyedInvalidOrForbidden1.FailOnDestroyedNullOrForbidden(WasteIndex);
+            yield return failIfTargetIsDestroyedInvalidOrForbidden1;
             Toil failIfTargetIsDestroyedInvalidOrForbidden2 = new Toil();
-            failIfTargetIsDestroyedInvalidOrForbidden2.FailOnDestroyedNullOrForbidden(TargetIndex.B);
-            Toil toil3 = failIfTargetIsDestroyedInvalidOrForbidden2;
-            yield return toil3;
+            failIfTargetIsDestroyedInvalidOrForbidden2.FailOnDestroyedNullOrForbidden(CaskIndex);
+            yield return failIfTargetIsDestroyedInvalidOrForbidden2;
             // Both targets are reserved before walking, so no other pawn takes the same waste or
             // cask mid-job.
-            yield return Toils_Reserve.Reserve(TargetIndex.A, 1);
-            yield return Toils_Reserve.Reserve(TargetIndex.B, 1);
-            yield return Toils_Goto.GotoThing(TargetIndex.A, PathEndMode.ClosestTouch).FailOnSomeonePhysicallyInteracting(TargetIndex.A);
-            yield return Toils_Haul.StartCarryThing(TargetIndex.A);
+            yield return Toils_Reserve.Reserve(WasteIndex, 1);
+            yield return Toils_Reserve.Reserve(CaskIndex, 1);
+            yield return Toils_Goto.GotoThing(WasteIndex, PathEndMode.ClosestTouch).FailOnSomeonePhysicallyInteracting(WasteIndex);
+            yield return Toils_Haul.StartCarryThing(WasteIndex);
             yield return Toils_Haul.CarryHauledThingToContainer();
             Toil worktoil = new Toil();
             worktoil.defaultCompleteMode = ToilCompleteMode.Delay;
             // 250 ticks of work at the cask, with a progress bar drawn over it.
             worktoil.defaultDuration = 250;
-            worktoil.WithProgressBarToilDelay(TargetIndex.B, false, -0.5f);
+            worktoil.WithProgressBarToilDelay(CaskIndex, false, -0.5f);
             yield return worktoil;
-            Toil sowToil = new Toil();
-            sowToil.initAction = new Action(this.sowToil_initAction);
-            yield return sowToil;
+            Toil storeToil = new Toil();
+            storeToil.initAction = new Action(this.storeToil_initAction);
+            yield return storeToil;
 
             yield break;
         }
 
-        private void sowToil_initAction()
+        private void storeToil_initAction()
         {
              
             if (pawn.carrier.CarriedThing == null)
