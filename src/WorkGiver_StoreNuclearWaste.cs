@@ -40,24 +40,24 @@ namespace Rimushima
                 return null;
             if (!HaulAIUtility.PawnCanAutomaticallyHaul(pawn, t))
                 return null;
-            Building_DryCask storeCell = this.FindBestCask(pawn, t);
+            Building_DryCask cask = this.FindBestCask(pawn, t);
             // The job carries the whole stack; without a usable cask the reason is shown instead.
-            if (storeCell != null)
-                return new Job(DefDatabase<JobDef>.GetNamed("HaulToCask"), (TargetInfo)t, (TargetInfo)(Thing)storeCell)
+            if (cask != null)
+                return new Job(DefDatabase<JobDef>.GetNamed("HaulToCask"), t, cask)
                 {
                     maxNumToCarry = t.stackCount
                 };
             JobFailReason.Is("No Empty dry cask");
-            return (Job)null;
+            return null;
         }
 
         private Building_DryCask FindBestCask(Pawn p, Thing th)
         {
             // A cask qualifies if it is not forbidden to the pawn, can be reserved and accepts
             // this thing; its storage priority ranks candidates.
-            Predicate<Thing> predicate =(Predicate<Thing>)((Thing m) => !m.IsForbidden(p) && p.CanReserve((TargetInfo)m, 1) && ((Building_DryCask)m).Accepts(th));
-            Func<Thing, float> func = (Func<Thing, float>)(t => (float)(int)((IStoreSettingsParent)t).GetStoreSettings().Priority);
-            return (Building_DryCask)GenClosest.ClosestThing_Global_Reachable(th.Position, (IEnumerable<Thing>)Find.ListerThings.ThingsMatching(ThingRequest.ForDef(ThingDef.Named("DryCask"))), PathEndMode.ClosestTouch, TraverseParms.For(p, Danger.Deadly, TraverseMode.PassDoors, false), 9999f, predicate, func);
+            Predicate<Thing> predicate = m => !m.IsForbidden(p) && p.CanReserve(m, 1) && ((Building_DryCask)m).Accepts(th);
+            Func<Thing, float> func = t => (float)((IStoreSettingsParent)t).GetStoreSettings().Priority;
+            return (Building_DryCask)GenClosest.ClosestThing_Global_Reachable(th.Position, Find.ListerThings.ThingsMatching(ThingRequest.ForDef(ThingDef.Named("DryCask"))), PathEndMode.ClosestTouch, TraverseParms.For(p, Danger.Deadly, TraverseMode.PassDoors, false), 9999f, predicate, func);
         }
     }
 }
