@@ -26,7 +26,7 @@ namespace Rimushima
             /// C# structs can't declare a parameterless constructor, so this one takes an ignored
             /// flag just to fill in the stage durations in ticks.
             /// </summary>
-            public meltdownSequence(bool huh)
+            public meltdownSequence(bool ignored)
             {
                 steamBurst_bomb = 250;
                 fuelDisintigrates = 500;
@@ -247,8 +247,8 @@ namespace Rimushima
             
             
             var CoreHeat = 0.075f;
-            var returning = 0.055f;
-            var heatlow = 0.055f;
+            var powerSpeed = 0.055f;
+            var offsetSpeed = 0.055f;
             var coolingSpeed = 0.1f;
             // A cracked rod adds heat only in the call in which the flag is set. It is cleared
             // just below, so the extra heat lasts only while something keeps setting it again.
@@ -269,31 +269,31 @@ namespace Rimushima
 
             // Converts the ticks this call covers into seconds at 60 ticks per second: 1 tick is
             // about 0.017 s and 250 ticks about 4.2 s.
-            var resistance = RimWorld.GenDate.TicksToSeconds(tickerAmount);
+            var deltaSeconds = GenDate.TicksToSeconds(tickerAmount);
 
             // Mathf.Lerp clamps its factor. No turbines give 0, one gives half, and two or more
             // give the full 12 × meltdownTemp (33960 at the default 2830).
             var maxTemp = meltdownTemp * 12f * Mathf.Lerp(0f, 1, turbineCount * 0.5f);
-            controlRod = dubUtils.FInterpTo(controlRod, controlRodTo, resistance, coolingSpeed);
+            controlRod = dubUtils.FInterpTo(controlRod, controlRodTo, deltaSeconds, coolingSpeed);
 
             // Share of full load, where 12 rods with the control rod at 1 give 1. Example: 6 rods
             // at controlRod 0.5 give 0.25.
-            float num23 = fuelCount / 12f * controlRod;
-            float num24 = dubUtils.InterpEaseIn(0f, meltdownTemp * 12f, num23, 1f);
+            float fullLoadShare = fuelCount / 12f * controlRod;
+            float rawTemp = dubUtils.InterpEaseIn(0f, meltdownTemp * 12f, fullLoadShare, 1f);
             // Peak output scales with the turbines too: 37500 with one, 75000 with two or more.
-            float num25 = dubUtils.InterpEaseOut(0f, Mathf.Lerp(0f, this.fullPower, turbineCount * 0.5f), num23, 1f);
+            float rawPower = dubUtils.InterpEaseOut(0f, Mathf.Lerp(0f, this.fullPower, turbineCount * 0.5f), fullLoadShare, 1f);
 
             // The offset eases toward how far the raw temperature overshoots targetTemp, capped at
             // maxTemp. With no turbines the cap is 0, so nothing is taken off the raw temperature.
-            tempOffsetToReachTargetTemp = dubUtils.FInterpTo(tempOffsetToReachTargetTemp, Mathf.Clamp(num24 - targetTemp, 0f, maxTemp), resistance, heatlow);
-            num24 = Mathf.Clamp(num24 - tempOffsetToReachTargetTemp, 0f, 4000f);
-            coreTemp = dubUtils.FInterpTo(coreTemp, num24, resistance, CoreHeat);
+            tempOffsetToReachTargetTemp = dubUtils.FInterpTo(tempOffsetToReachTargetTemp, Mathf.Clamp(rawTemp - targetTemp, 0f, maxTemp), deltaSeconds, offsetSpeed);
+            rawTemp = Mathf.Clamp(rawTemp - tempOffsetToReachTargetTemp, 0f, 4000f);
+            coreTemp = dubUtils.FInterpTo(coreTemp, rawTemp, deltaSeconds, CoreHeat);
             coreTemp = Mathf.Clamp(coreTemp, 0f, 4000f);
             // Power rises with core temperature: at 300 degrees it stays as is, at 600 it doubles,
             // and it is capped at 350000.
-            num25 = Mathf.Clamp(num25 * (coreTemp / 300f), 0f, 350000f);
+            rawPower = Mathf.Clamp(rawPower * (coreTemp / 300f), 0f, 350000f);
 
-            lastTickPower = dubUtils.FInterpTo(lastTickPower, num25, resistance, returning);
+            lastTickPower = dubUtils.FInterpTo(lastTickPower, rawPower, deltaSeconds, powerSpeed);
             powerComp.PowerOutput = lastTickPower;
 
             currentTempPct = tempOffsetToReachTargetTemp / (meltdownTemp * 12f);
