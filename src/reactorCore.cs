@@ -90,16 +90,16 @@ namespace Rimushima
         }
         public SlotGroup slotGroup;
         public StorageSettings settings;
-        private List<IntVec3> cachedOccupiedCells;
+        private List<IntVec3> cachedSlotCells;
 
         public override void SpawnSetup()
         {
             base.SpawnSetup();
-            cachedOccupiedCells = this.AllSlotCells().ToList<IntVec3>();
+            cachedSlotCells = this.AllSlotCells().ToList<IntVec3>();
             this.slotGroup = new SlotGroup(this);
             // AllStorageCells always holds all 12 cells, unlike the slot cells, so fuelCount also
             // counts rods lying in cells above the current limit.
-            this.AllStorageCells = AllStora().ToList<IntVec3>();
+            this.AllStorageCells = AllFuelCells().ToList<IntVec3>();
             SetPowerComps();
         }
 
@@ -503,14 +503,14 @@ namespace Rimushima
             // cached list once it is set.
             this.fuelRodLimit = Mathf.Clamp(this.fuelRodLimit - 1, 1, 12);
             Find.SlotGroupManager.RemoveGroup(this.GetSlotGroup());
-            this.cachedOccupiedCells = this.AllSlotCells().ToList<IntVec3>();
+            this.cachedSlotCells = this.AllSlotCells().ToList<IntVec3>();
            this.slotGroup = new SlotGroup(this);
             }
         void inc()
         {
             this.fuelRodLimit = Mathf.Clamp(this.fuelRodLimit + 1, 1, 12);
             Find.SlotGroupManager.RemoveGroup(this.GetSlotGroup());
-            this.cachedOccupiedCells = this.AllSlotCells().ToList<IntVec3>();
+            this.cachedSlotCells = this.AllSlotCells().ToList<IntVec3>();
             this.slotGroup = new SlotGroup(this);
         }
             public override IEnumerable<Gizmo> GetGizmos()
@@ -540,9 +540,9 @@ namespace Rimushima
                 yield break;
         }
         /// <summary>
-        /// Yields the first fuelRodLimit cells in the same order as AllStora, as offsets from the
-        /// bottom-left corner: columns 2 and 3 for rows 1 to 4, then columns 1 and 4 for rows 2 and
-        /// 3.
+        /// Yields the first fuelRodLimit cells in the same order as AllFuelCells, as offsets from
+        /// the bottom-left corner: columns 2 and 3 for rows 1 to 4, then columns 1 and 4 for rows 2
+        /// and 3.
         /// </summary>
         public IEnumerable<IntVec3> AllSlotCells()
         {
@@ -612,7 +612,7 @@ namespace Rimushima
         /// <summary>
         /// All 12 fuel cells, regardless of the limit.
         /// </summary>
-        public IEnumerable<IntVec3> AllStora()
+        public IEnumerable<IntVec3> AllFuelCells()
         {
             IntVec3 c = this.OccupiedRect().BottomLeft;
 
@@ -676,11 +676,11 @@ namespace Rimushima
         public List<IntVec3> AllSlotCellsList()
         {
             // Filled lazily; dec and inc overwrite it whenever the limit changes.
-            if (this.cachedOccupiedCells == null)
+            if (this.cachedSlotCells == null)
             {
-                this.cachedOccupiedCells = this.AllSlotCells().ToList<IntVec3>();
+                this.cachedSlotCells = this.AllSlotCells().ToList<IntVec3>();
             }
-            return this.cachedOccupiedCells;
+            return this.cachedSlotCells;
         }
 
         public StorageSettings GetStoreSettings()

@@ -48,7 +48,7 @@ namespace Rimushima.Tests
         public static reactorCore Core(int rods, int turbines)
         {
             reactorCore core = Spawn<reactorCore>("ReactorCore", 10, 10);
-            foreach (IntVec3 cell in core.AllStora().Take(rods))
+            foreach (IntVec3 cell in core.AllFuelCells().Take(rods))
             {
                 GenSpawn.Spawn(ThingMaker.MakeThing(ThingDef.Named("FuelRods")), cell);
             }

@@ -70,7 +70,7 @@ namespace Rimushima.Tests
         {
             Host.NewMap();
             reactorCore core = Host.Core(0, 0);
-            IntVec3 aboveLimit = core.AllStora().ElementAt(5);
+            IntVec3 aboveLimit = core.AllFuelCells().ElementAt(5);
             GenSpawn.Spawn(ThingMaker.MakeThing(ThingDef.Named("FuelRods")), aboveLimit);
             Find.TickManager.DoTicks(100);
             core.coreStability = -1f;

@@ -70,14 +70,14 @@ namespace Rimushima.Tests
             Find.TickManager.DoTicks(100);
             Assert.Equal(12, core.fuelCount);
             Host.Click(core, "+1");
-            Assert.Equal(core.AllStora().Take(3), core.AllSlotCellsList());
+            Assert.Equal(core.AllFuelCells().Take(3), core.AllSlotCellsList());
             Assert.Equal(3, core.GetSlotGroup().HeldThings.Count());
             for (int i = 0; i < 4; i++)
             {
                 Host.Click(core, "-1");
             }
             Assert.Equal(1, core.fuelRodLimit);
-            Assert.Equal(core.AllStora().Take(1), core.AllSlotCellsList());
+            Assert.Equal(core.AllFuelCells().Take(1), core.AllSlotCellsList());
             Assert.Same(core.GetSlotGroup(), Find.Map.slotGroups.Single());
         }
 
