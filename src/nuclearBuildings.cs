@@ -35,8 +35,7 @@ namespace Rimushima
         /// </summary>
         public void crackFuel()
         {
-            ThingDef thingDef = ThingDef.Named("FuelRodsCracked");
-            Thing item = ThingMaker.MakeThing(thingDef, (ThingDef)null);
+            Thing item = ThingMaker.MakeThing(ThingDef.Named("FuelRodsCracked"), null);
             this.DeSpawn();
             GenSpawn.Spawn(item, base.Position);
             this.Destroy(DestroyMode.Vanish);
@@ -48,8 +47,7 @@ namespace Rimushima
             fuel -= v;
             if(fuel<=0)
             {
-                ThingDef thingDef = ThingDef.Named("SpentFuelRods");
-                 Thing item = ThingMaker.MakeThing(thingDef, (ThingDef)null);
+                 Thing item = ThingMaker.MakeThing(ThingDef.Named("SpentFuelRods"), null);
                  this.DeSpawn();
                  GenSpawn.Spawn(item, base.Position);
                  this.Destroy(DestroyMode.Vanish);
@@ -65,10 +63,10 @@ namespace Rimushima
         public override void SpawnSetup()
         {
             base.SpawnSetup();
-            SetPowerGlower();
+            RollGraphic();
         }
 
-        private void SetPowerGlower()
+        private void RollGraphic()
         {
             randomRot = UnityEngine.Random.Range(-3f, 3f);
             randomGraphic = UnityEngine.Random.Range(0, 2);
@@ -82,7 +80,7 @@ namespace Rimushima
             // A missing saved value falls back to ticksTillSpent, so the rod loads full.
             Scribe_Values.LookValue<int>(ref this.fuel, "fuel", ticksTillSpent, false);
             // Graphic choice and tilt are not saved; they are re-rolled on every load.
-            SetPowerGlower();
+            RollGraphic();
         }
 
         public override void TickRare()
@@ -136,10 +134,7 @@ namespace Rimushima
                     return base.Graphic;
 
                 if (GraphicsLoader.graphic == null || GraphicsLoader.graphic[0] == null)
-                {
-                    if (GraphicsLoader.graphic == null || GraphicsLoader.graphic[0] == null)
-                        return base.Graphic;
-                }
+                    return base.Graphic;
 
                 if (GraphicsLoader.graphic[randomGraphic] != null)
                 {
