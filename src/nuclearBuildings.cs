@@ -11,9 +11,9 @@ namespace Rimushima
     [StaticConstructorOnStartup]
     public static class reactorNet
     {
-        public static List<rsn> reactorSubnet = new List<rsn>();
+        public static List<ReactorSubnet> reactorSubnet = new List<ReactorSubnet>();
 
-        public struct rsn
+        public struct ReactorSubnet
         {
             public List<Building> Turbines;
         }
