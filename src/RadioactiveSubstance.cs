@@ -12,7 +12,7 @@ namespace Rimushima
 {
     internal class RadioactiveSubstance : ThingWithComps
     {
-        private int intglowTicker = 0;
+        private int glowTicker = 0;
 
 
         private int smokeTicker = 0;
@@ -25,10 +25,10 @@ namespace Rimushima
         public override void SpawnSetup()
         {
             base.SpawnSetup();
-            SetPowerGlower();
+            SetGlowerComp();
         }
 
-        private void SetPowerGlower()
+        private void SetGlowerComp()
         {
             glowerComp = GetComp<CompGlower>();
         }
@@ -36,7 +36,7 @@ namespace Rimushima
         public override void ExposeData()
         {
             base.ExposeData();
-            SetPowerGlower();
+            SetGlowerComp();
         }
 
         public override void TickRare()
@@ -68,7 +68,7 @@ namespace Rimushima
             else if (def.defName == "ChunkRadioactiveSlag")
             {
                 sparkTicker += tickerAmount;
-                intglowTicker += tickerAmount;
+                glowTicker += tickerAmount;
                 smokeTicker += tickerAmount;
                 // Counters restart at a random value after firing. At 1 per tick, sparks recur
                 // every 52 to 71 ticks, glow 322 to 401, smoke 82 to 121; at 250 per rare tick all
@@ -78,9 +78,9 @@ namespace Rimushima
                     sparkTicker = Random.Range(0, 20);
                     MoteMaker.ThrowMicroSparks(DrawPos);
                 }
-                if (intglowTicker > 400)
+                if (glowTicker > 400)
                 {
-                    intglowTicker = Random.Range(0, 80);
+                    glowTicker = Random.Range(0, 80);
                     MoteMaker.ThrowHeatGlow(Position, 1f);
                 }
                 if (smokeTicker > 120)
@@ -91,17 +91,17 @@ namespace Rimushima
                 dubUtils.emitRadiation(Position, 1f, 8f);
                 // Slag keeps one fallout condition alive: it starts one with a near-endless
                 // duration if none is active, otherwise it clears its ending flag on every call.
-                MapCondition c1 = Find.MapConditionManager.GetActiveCondition(MapConditionDef.Named("RadioactiveFallout"));
+                MapCondition fallout = Find.MapConditionManager.GetActiveCondition(MapConditionDef.Named("RadioactiveFallout"));
 
                 // If the incident isn't active then we can go ahead and activate it. 
-                if (c1 == null)
+                if (fallout == null)
                 {
                     MapCondition item = MapConditionMaker.MakeCondition(MapConditionDef.Named("RadioactiveFallout"), 999999999, 0);
                     Find.MapConditionManager.RegisterCondition(item);
                 }
                 else
                 {
-                    ((MapCondition_RadioactiveFallout)c1).ending = false;
+                    ((MapCondition_RadioactiveFallout)fallout).ending = false;
                 }
             }
             else
