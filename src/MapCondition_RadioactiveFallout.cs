@@ -37,17 +37,17 @@ namespace Rimushima
 
 
             // Up to 10% jitter each tick, then clamped to 42–12,500 ticks between doses.
-            ticksPerRad = (int)((ticksPerRad) * UnityEngine.Random.Range(0.9f, 1.1f));
-            ticksPerRad = Mathf.Clamp(ticksPerRad, 42, 12500);
+            ticksPerRad = (int)(ticksPerRad * UnityEngine.Random.Range(0.9f, 1.1f));
+            ticksPerRad = Mathf.Clamp(ticksPerRad, minTicksPerRad, maxTicksPerRad);
             // Every ticksPerRad ticks, each flesh pawn standing where outdoor temperature applies
             // gets a dose.
             if (Find.TickManager.TicksGame % ticksPerRad == 0)
             {
                  Log.Warning("ticksPerRad  "+ ticksPerRad );
-                List<Pawn> totalColonist = Find.MapPawns.AllPawnsSpawned.Where(p => p.Position.UsesOutdoorTemperature() && p.def.race.IsFlesh).ToList();
-                for (int i = 0; i < totalColonist.Count; i++)
+                List<Pawn> outdoorPawns = Find.MapPawns.AllPawnsSpawned.Where(p => p.Position.UsesOutdoorTemperature() && p.def.race.IsFlesh).ToList();
+                for (int i = 0; i < outdoorPawns.Count; i++)
                 {
-                        dubUtils.applyRads(totalColonist[i]);
+                        dubUtils.applyRads(outdoorPawns[i]);
                 }
             }
         }
