@@ -73,10 +73,7 @@ namespace Rimushima
         {
             // Re-queried on every call, so boxes built, removed or moved between channels count
             // from the next tick.
-            var list =
-                (from Building box in Find.ListerBuildings.AllBuildingsColonistOfDef(
-                    DefDatabase<ThingDef>.GetNamed ("magicBox"))
-                    select box).ToList();
+            var list = Find.ListerBuildings.AllBuildingsColonistOfDef(DefDatabase<ThingDef>.GetNamed("magicBox")).ToList();
             foreach (var box in list)
             {
                 var magicBoxScript = box as magicBox;
