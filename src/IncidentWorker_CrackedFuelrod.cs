@@ -21,8 +21,8 @@ namespace Rimushima
             {
                 return false;
             }
-            var p = list.RandomElement();
-            if (p.crackFuelRod())
+            var core = list.RandomElement();
+            if (core.crackFuelRod())
             {
                 SendStandardLetter();
                 return true;
