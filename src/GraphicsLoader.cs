@@ -20,8 +20,8 @@ namespace Rimushima
             graphic = new Graphic_Single[arraySize];
             for (var i = 0; i < arraySize; i++)
             {
-                var formattedNumber = "Things/Resources/fuelRod/insertedRod-" + (i+1).ToString();
-                graphic[i] = GraphicDatabase.Get<Graphic_Single>(formattedNumber, ShaderDatabase.DefaultShader);
+                var texPath = "Things/Resources/fuelRod/insertedRod-" + (i+1).ToString();
+                graphic[i] = GraphicDatabase.Get<Graphic_Single>(texPath, ShaderDatabase.DefaultShader);
             }
             Log.Warning("graphics loaded");
         }
